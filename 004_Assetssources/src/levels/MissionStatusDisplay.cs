@@ -4,7 +4,6 @@ using Assets.sources.levels;
 using Assets.sources.levels.mission;
 using Assets.sources.ui;
 using UnityEngine;
-using UnityEngine.Playables;
 using UnityEngine.UI;
 using UnityEngine.InputSystem;
 using UnityEngine.InputSystem.UI;

@@ -2,11 +2,9 @@ using System.Text;
 using Assets.sources.global;
 using PataRoad.Core.Rhythm;
 using PataRoad.Core.Rhythm.Command;
-using PataRoad.Core.Rhythm.SaveData;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.InputSystem.UI;
-using UnityEngine.Serialization;
 using UnityEngine.UI;
 
 namespace Assets.sources.ui

@@ -3,7 +3,6 @@ using Assets.sources.levels.mission;
 using PataRoad.Core.Rhythm;
 using PataRoad.Core.Rhythm.Command;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
@@ -28,6 +27,12 @@ namespace Melberel.Levels
         [SerializeField] private Transform _placeToLoad;
         [SerializeField] private UnityEvent _onLoaded;
         [SerializeField] private Image _backgroundImage;
+
+        private void Start()
+        {
+            if (_isReload)
+                StartPlaying();
+        }
 
         /// <summary>
         /// Stores the level and music data and starts playing.

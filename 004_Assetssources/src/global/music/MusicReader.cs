@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using Assets.sources.ui;
 using PataRoad.Core.Rhythm;
-using UnityEditor;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Networking;

@@ -1,0 +1,10 @@
+namespace PataRoad.Core.Rhythm.Command
+{
+    public enum CommandSong
+    {
+        None,
+        Jump,
+        JumpHold,
+        Rush
+    }
+}
