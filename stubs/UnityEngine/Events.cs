@@ -53,7 +53,7 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => _calls = Delegate.Combine(_calls, call);
-        public void RemoveListener(UnityAction call) => _calls = Delegate.Remove(_calls, call);
+        public void RemoveListener(UnityAction call) => _calls = Delegate.RemoveAll(_calls, call);
         public void Invoke()
         {
             CallPersistent(Array.Empty<object>());
@@ -65,7 +65,7 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => _calls = Delegate.Combine(_calls, call);
-        public void RemoveListener(UnityAction<T0> call) => _calls = Delegate.Remove(_calls, call);
+        public void RemoveListener(UnityAction<T0> call) => _calls = Delegate.RemoveAll(_calls, call);
         public void Invoke(T0 arg0)
         {
             CallPersistent(new object[] { arg0 });
@@ -77,7 +77,7 @@ namespace UnityEngine.Events
     public class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) => _calls = Delegate.Combine(_calls, call);
-        public void RemoveListener(UnityAction<T0, T1> call) => _calls = Delegate.Remove(_calls, call);
+        public void RemoveListener(UnityAction<T0, T1> call) => _calls = Delegate.RemoveAll(_calls, call);
         public void Invoke(T0 arg0, T1 arg1)
         {
             CallPersistent(new object[] { arg0, arg1 });

@@ -23,6 +23,7 @@ namespace UnityEngine
         /// </summary>
         public static void PressKey(string bindingPath)
         {
+            Log("key " + bindingPath);
             foreach (var action in InputActions.ToArray())
             {
                 if (action.enabled && action.IsBoundTo(bindingPath))
