@@ -69,7 +69,7 @@ namespace Assets.sources.ui.modal
         }
         private void SetButton(Button button, DialogActionMap map)
         {
-            button.GetComponentInChildren<TextMeshProUGUI>().text = map.Name;
+            button.GetComponentInChildren<TextMeshProUGUI>(true).text = map.Name;
             // Clears the listeners from a previous opening so actions do not accumulate.
             button.onClick.RemoveAllListeners();
             button.onClick.AddListener(map.Action.Invoke);
