@@ -84,6 +84,8 @@ namespace Tests
         public void WeakTilesBreakWithPooledDust()
         {
             var rule = Asset<InteractingRuleTile>("Rule");
+            var joined = new Sprite();
+            rule.m_TilingRules.Add(new RuleTile.TilingRule { m_Sprites = new[] { joined }, m_Neighbors = { 0, 0, 0, 0, RuleTile.TilingRule.Neighbor.This } });
             var phases = new TileBase[] { rule, Asset<Tile>("Cracked"), Asset<Tile>("Broken") };
             Tilemap weak = null, timed = null;
             StartRhythm(() =>
@@ -115,7 +117,11 @@ namespace Tests
             }
             State(weak, 1);
             for (int i = 0; i < 3; i++)
+            {
                 StepOn(weak, 1);
+                // Any tile on the right joins the cell, not only the same tile; a broken one doesn't.
+                Assert.Same(i < 2 ? joined : null, weak.GetSprite(default));
+            }
             var dust = Object.FindObjectsOfType<ParticleSystem>(true).Single();
             Assert.True(dust.isPlaying && dust.transform.position == new Vector3(1.5f, 0.5f));
             Run(5f);

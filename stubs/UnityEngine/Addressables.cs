@@ -53,8 +53,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 
         public T Result { get; }
 
-        public bool IsDone => true;
-
         // Always complete, so a handler runs as soon as it is added.
         public event Action<AsyncOperationHandle<T>> Completed
         {

@@ -11,8 +11,6 @@ namespace UnityEngine.InputSystem
     {
         private readonly List<InputActionMap> _maps = new List<InputActionMap>();
 
-        public IReadOnlyList<InputActionMap> actionMaps => _maps;
-
         public static InputActionAsset FromJson(string json)
         {
             var asset = CreateInstance<InputActionAsset>();
@@ -111,8 +109,6 @@ namespace UnityEngine.InputSystem
             }
 
             public InputAction action { get; }
-
-            public bool ReadValueAsButton() => true;
         }
     }
 

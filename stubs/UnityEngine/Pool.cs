@@ -26,8 +26,6 @@ namespace UnityEngine.Pool
             _maxSize = maxSize;
         }
 
-        public int CountInactive => _inactive.Count;
-
         public T Get()
         {
             var element = _inactive.Count == 0 ? _create() : _inactive.Pop();

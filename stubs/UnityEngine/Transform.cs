@@ -32,7 +32,6 @@ namespace UnityEngine
         }
 
         public Transform root => _parent is null ? this : _parent.root;
-        public int childCount => _children.Count;
 
         public Transform GetChild(int index) => _children[index];
 
