@@ -105,6 +105,9 @@ namespace Example
             var loaded = new UnityEvent<IEnumerable<MusicSetModel>>();
             Host.AddPersistentListener(loaded, themes, "UpdateContents");
             Host.SetField(reader, "_onThemeLoaded", loaded);
+            var started = new UnityEvent();
+            Host.AddPersistentListener(started, reader, "Refresh");
+            Host.SetField(music.GetComponent<DefaultMusicLoader>(), "_onStarted", started);
 
             var data = new GameObject("LevelData", typeof(LevelData)).GetComponent<LevelData>();
             Host.SetField(data, "_levels", levels);
