@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using Melberel.Global;
@@ -76,15 +75,6 @@ namespace Tests
         {
             var clips = Array.ConvertAll(Enum.GetNames<MusicType>(), n => AudioClip.Create(n, 1000, 1, 1, false));
             return MusicSetModel.ValidateAndCreate("Theme", clips[0], clips[1], clips[2], clips[3]);
-        }
-
-        // The stand-in's log lines from now on.
-        internal static StringWriter Capture()
-        {
-            var log = new StringWriter();
-            Console.SetOut(log);
-            LogEnabled = true;
-            return log;
         }
 
         [Fact]

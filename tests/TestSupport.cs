@@ -17,9 +17,24 @@ namespace Tests
     /// </summary>
     public abstract class EngineTest
     {
+        private static readonly TextWriter _console = Console.Out;
+
         protected EngineTest()
         {
             Host.Reset();
+            Host.LogEnabled = false;
+            Console.SetOut(_console);
+        }
+
+        /// <summary>
+        /// The stand-in's log lines from now on, until the next test.
+        /// </summary>
+        protected static StringWriter Capture()
+        {
+            var log = new StringWriter();
+            Console.SetOut(log);
+            Host.LogEnabled = true;
+            return log;
         }
 
         /// <summary>

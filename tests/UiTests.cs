@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Assets.sources.@global.input;
 using Assets.sources.@global.input.ui;
@@ -112,12 +111,8 @@ namespace Tests
                 On<LinkOpener>(button, "_url", "https://x.org");
             });
             button.Select();
-            var (console, output) = (Console.Out, new StringWriter());
-            Console.SetOut(output);
-            Host.LogEnabled = true;
+            var output = Capture();
             Host.PressKey("<Keyboard>/enter");
-            Host.LogEnabled = false;
-            Console.SetOut(console);
             Assert.Contains("open URL https://x.org", output.ToString());
         }
 
