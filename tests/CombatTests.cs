@@ -110,8 +110,8 @@ namespace Tests
             {
                 Rhythm();
                 Add<Player>("Player", 0, 0).tag = "Player";
-                Add<BoxCollider2D>("Rock", 14, 5).gameObject.layer = 9;
-                bird = Holder(10, 5);
+                Add<BoxCollider2D>("Rock", -8, 5).gameObject.layer = 9;
+                bird = Holder(-4, 5);
                 bird.gameObject.AddComponent<AutoAttack>();
                 bird.GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.FreezePosition;
                 var anim = bird.gameObject.AddComponent<Animator>();
@@ -134,7 +134,7 @@ namespace Tests
 
             bird.Animator.Play("turn");
             Host.Run(3f);
-            Assert.Equal(12f, bird.transform.position.x);
+            Assert.Equal(-6f, bird.transform.position.x);
 
             PlayerInfo.PlayerTransform.position = new Vector3(0, 9);
             Assert.Null(bird.GetAttackMove());
@@ -157,8 +157,9 @@ namespace Tests
             cannon.Animator.Play("attack-before");
             Host.Run(0.3f);
             Assert.True(fx[0].isPlaying);
-            Assert.InRange(bullet.transform.position.x, 4.3f, 4.8f);
-            Host.Run(1);
+            Host.Run(0.7f);
+            Assert.InRange(bullet.transform.position.x, 3f, 3.3f);
+            Host.Run(0.3f);
             Assert.Equal(new Vector3(5, 1), bullet.transform.position);
             Assert.False(bullet.gameObject.activeSelf);
 

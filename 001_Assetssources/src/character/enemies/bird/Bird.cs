@@ -45,7 +45,7 @@ namespace Assets.sources.character.enemies.bird
 
         private void Start()
         {
-            MovingDirection = new Vector2(transform.localScale.normalized.x, 0);
+            MovingDirection = new Vector2(Mathf.Sign(transform.localScale.x), 0);
             _distanceCalculator = new(transform, GetComponent<Collider2D>(), this, _layerMask);
             CurrentHitPoint = _hitPoint;
         }
@@ -137,7 +137,7 @@ namespace Assets.sources.character.enemies.bird
 
             // The bird aims for _attackDistance right of the player. With the player at 5 and
             // distance 3, it heads left while right of x 8.
-            if (PlayerInfo.PlayerTransform.position.x < transform.position.x + _attackDistance)
+            if (PlayerInfo.PlayerTransform.position.x < transform.position.x - _attackDistance)
             {
                 MovingDirection = Vector2.left;
 

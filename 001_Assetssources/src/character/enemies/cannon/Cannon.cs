@@ -26,7 +26,7 @@ namespace Assets.sources.character.enemies.cannon
         /// <summary>
         /// Taken from localScale, so a negative x scale gives a leftward direction.
         /// </summary>
-        public Vector2 MovingDirection => new Vector2(transform.localScale.normalized.x, 0);
+        public Vector2 MovingDirection => new Vector2(Mathf.Sign(transform.localScale.x), 0);
 
         public int CurrentHitPoint { get; private set; }
         public bool IsDead { get; private set; }
