@@ -63,17 +63,23 @@ namespace UnityEngine
         public void Pause()
         {
             _paused = isPlaying;
+            if (isPlaying)
+                Host.Log($"pause clip {_clip?.name}");
             isPlaying = false;
         }
 
         public void UnPause()
         {
+            if (_paused)
+                Host.Log($"resume clip {_clip?.name}");
             isPlaying |= _paused;
             _paused = false;
         }
 
         public void Stop()
         {
+            if (isPlaying || _paused)
+                Host.Log($"stop clip {_clip?.name}");
             isPlaying = false;
             _paused = false;
             time = 0;

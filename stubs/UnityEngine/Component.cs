@@ -86,7 +86,9 @@ namespace UnityEngine
         /// <summary>
         /// The enabled behaviours of the scene, by [DefaultExecutionOrder] and then creation order.
         /// </summary>
-        internal static List<Behaviour> Running() => All.Where(b => b._on).OrderBy(b => Order(b.GetType())).ToList();
+        internal static List<Behaviour> Running() => ByOrder(All.Where(b => b._on));
+
+        internal static List<Behaviour> ByOrder(IEnumerable<Behaviour> behaviours) => behaviours.OrderBy(b => Order(b.GetType())).ToList();
 
         private static int Order(Type type)
         {

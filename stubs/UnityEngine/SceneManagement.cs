@@ -34,8 +34,8 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() => new Scene { buildIndex = _active, name = _active < 0 ? "" : Scenes[_active].Name };
 
         /// <summary>
-        /// Destroys the scene's objects but those kept with DontDestroyOnLoad, builds the new scene, wakes it and
-        /// raises sceneLoaded.
+        /// Destroys the scene's objects but those kept with DontDestroyOnLoad, builds the new scene, wakes its
+        /// behaviours by [DefaultExecutionOrder] and then build order, and raises sceneLoaded.
         /// </summary>
         internal static void LoadPending()
         {
@@ -50,8 +50,8 @@ namespace UnityEngine.SceneManagement
             Host.Building = true;
             build();
             Host.Building = false;
-            foreach (var go in GameObject.All.Where(g => g.transform.parent is null).ToList())
-                go.Sync();
+            foreach (var b in Behaviour.ByOrder(Behaviour.All))
+                b.Sync();
             Host.Log("scene loaded: " + Scenes[index].Name);
             sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single);
         }
