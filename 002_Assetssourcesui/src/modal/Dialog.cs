@@ -31,6 +31,7 @@ namespace Assets.sources.ui.modal
             // must exist.
             var buttons = GetComponentsInChildren<Button>(true);
             var first = buttons[0];
+            _cancelAction = null;
             int index = 0;
             for (; index < model.Map.Length; ++index)
             {
@@ -50,8 +51,7 @@ namespace Assets.sources.ui.modal
                 {
                     first = button;
                 }
-                // If several are marked, the last wins; an earlier dialog's cancel action stays
-                // when none is marked.
+                // If several are marked, the last wins; with none marked, Cancel only closes.
                 if (model.Map[index].IsCancelAction)
                 {
                     _cancelAction = model.Map[index].Action;

@@ -70,11 +70,11 @@ namespace Assets.sources.map.tiles
 
         protected virtual void OnCollisionExit2D(Collision2D collision)
         {
-            if (collision.gameObject.CompareTag("Attack"))
+            if (collision.gameObject.CompareTag("Attack") || (_layerMask & (1 << collision.gameObject.layer)) == 0)
                 return;
             
-            // Clears every stayed tile at once, so the next contact counts as a new step on each
-            // tile.
+            // A player leaving clears every stayed tile at once, so the next contact counts as a
+            // new step on each tile.
             _currentStay.Clear();
         }
 

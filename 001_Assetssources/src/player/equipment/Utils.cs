@@ -59,6 +59,8 @@ namespace Assets.sources.player.equipment
 
         protected void DealDamage(IAttackable attackTarget, Vector3 point)
         {
+            if (_holder == null)
+                return;
             float attackOffset = _holder.GetAttackOffset();
 
 
@@ -416,6 +418,7 @@ namespace Assets.sources.character
         {
             ResetStatus();
             PlayerTransform = null;
+            Player = null;
         }
 
         internal static bool WasLastRushOrJump()

@@ -61,16 +61,19 @@ namespace Assets.sources.@global.music
             var themeDir = directory.GetDirectories(_themeDirectory);
             DirectoryInfo dir;
 
-            // Creates the folder when it is absent. On IOException, reading stops and the loading
-            // flag is cleared.
+            // Creates the folder when it is absent. On IOException, reading stops as if canceled
+            // and the error is logged.
             if (themeDir.Length < 1)
             {
                 try
                 {
                     dir = directory.CreateSubdirectory(_themeDirectory);
                 }
-                catch (IOException)
+                catch (IOException e)
                 {
+                    _logger.AppendError($"Cannot create {_themeDirectory}: {e.Message}");
+                    _refreshButtonText.SetText("Refresh");
+                    _onCanceled.Invoke();
                     _loading = false;
                     return;
                 }

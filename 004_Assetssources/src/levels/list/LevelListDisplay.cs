@@ -36,9 +36,10 @@ namespace Assets.sources.levels.list
         private void Load(AsyncOperationHandle<IList<LevelModel>> obj)
         {
             // Two screens may start loading before either finishes; only the first completed load
-            // fills the dictionary.
+            // fills the dictionary, and a later one lists from it.
             if (_allLevels != null)
             {
+                LoadContent();
                 return;
             }
 
