@@ -126,7 +126,15 @@ namespace Tests
             Assert.True(dust.isPlaying && dust.transform.position == new Vector3(1.5f, 0.5f));
             Run(5f);
             Assert.False(dust.gameObject.activeSelf);
-            for (int i = 0; i < 3; i++)
+            // An enemy that leaves while the player stays on a tile is no new step for the player.
+            var enemy = new GameObject("Enemy", typeof(Rigidbody2D), typeof(BoxCollider2D)).transform;
+            foreach (var (p, e) in new[] { (1.5f, -0.5f), (1.5f, -5f), (1.5f, -5f), (5f, -5f) })
+            {
+                (player.position, enemy.position) = (new Vector3(0.5f, p), new Vector3(0.5f, e));
+                Step(0.01f);
+            }
+            State(weak, 0);
+            for (int i = 0; i < 2; i++)
                 StepOn(weak, 0);
             Assert.Same(dust, Object.FindObjectsOfType<ParticleSystem>(true).Single());
             Assert.True(dust.gameObject.activeSelf);

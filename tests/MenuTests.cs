@@ -10,6 +10,7 @@ using Assets.sources.ui;
 using NAudio.Wave;
 using TMPro;
 using UnityEngine;
+using UnityEngine.AddressableAssets;
 using UnityEngine.Events;
 using Xunit;
 using static Tests.UiTests;
@@ -56,6 +57,12 @@ namespace Tests
             Assert.Equal(new[] { "<color=#a0a0a0>A</color><b>B</b>", "<color=#a0a0a0>A</color><color=#a0a0a0>B</color>" },
                 Rows(list).Select(r => r.GetComponent<TextMeshProUGUI>().text));
             Assert.Equal(0, list.CurrentModel.Id);
+            // A second screen's load that ends after the first filled the cache lists too.
+            list.ClearContents();
+            Host.Step(0.01f);
+            typeof(LevelListDisplay).GetMethod("Load", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(list, new object[] { Addressables.LoadAssetsAsync<LevelModel>("Level") });
+            Assert.Equal(new[] { "L0", "L1" }, Labels(list));
         }
 
         [Fact]

@@ -156,6 +156,7 @@ namespace Tests
             Button open = null, off = null;
             TextMeshProUGUI title = null;
             Dialog dialog = null;
+            DialogOpener opener = null;
             LoadScene(() =>
             {
                 MakeEventSystem();
@@ -168,7 +169,7 @@ namespace Tests
                 dialog = Add<Dialog>(null, "_title", title, "_content", Add<TextMeshProUGUI>(null));
                 On<TextMeshProUGUI>(Add<Button>(dialog.transform));
                 var model = Set(new DialogModel(), "_title", "Quit?", "_map", new[] { Act("Yes", false, true, calls), Act("No", true, false, calls) });
-                Host.AddPersistentListener(open.onClick, On<DialogOpener>(open, "_modalGroup", group, "_targetDialog", dialog, "_model", model), "OpenDialog");
+                Host.AddPersistentListener(open.onClick, opener = On<DialogOpener>(open, "_modalGroup", group, "_targetDialog", dialog, "_model", model), "OpenDialog");
             });
             open.Select();
             Host.PressKey("<Keyboard>/enter");
@@ -183,6 +184,11 @@ namespace Tests
             Host.PressKey("<Keyboard>/enter");
             dialog.Cancel();
             Assert.False(dialog.gameObject.activeSelf);
+            Assert.Equal(new[] { "No", "Yes" }, calls);
+            // A model with no cancel action: Cancel only closes.
+            Set(opener, "_model", Set(new DialogModel(), "_map", new[] { Act("Ok", true, false, calls) }));
+            Host.PressKey("<Keyboard>/enter");
+            dialog.Cancel();
             Assert.Equal(new[] { "No", "Yes" }, calls);
         }
 
