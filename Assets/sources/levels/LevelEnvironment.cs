@@ -3,7 +3,7 @@ namespace Assets.sources.levels
     public static class LevelEnvironment
     {
         /// <summary>
-        /// Same key as the "Progress" literal used when reading and raising unlocked levels.
+        /// The saved key of the unlocked levels' count, read and raised by the level list and the stages.
         /// </summary>
         public const string ProgressName = "Progress";
     }

@@ -55,12 +55,12 @@ namespace Assets.sources.levels.list
 
         private void LoadContent()
         {
-            int progress = PlayerPrefs.GetInt("Progress");
+            int progress = PlayerPrefs.GetInt(LevelEnvironment.ProgressName);
             // A missing key reads as 0, which would list nothing; at least level 0 is always
             // offered.
             if (progress < 1)
             {
-                PlayerPrefs.SetInt("Progress", 1);
+                PlayerPrefs.SetInt(LevelEnvironment.ProgressName, 1);
                 progress = 1;
             }
             _currentLevels.Clear();

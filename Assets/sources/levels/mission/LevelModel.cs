@@ -73,9 +73,9 @@ namespace Assets.sources.levels.mission
 
         private void OpenNext(int level)
         {
-            if (PlayerPrefs.GetInt("Progress", 1) < level + 2)
+            if (PlayerPrefs.GetInt(LevelEnvironment.ProgressName, 1) < level + 2)
             {
-                PlayerPrefs.SetInt("Progress", level + 2);
+                PlayerPrefs.SetInt(LevelEnvironment.ProgressName, level + 2);
             }
         }
     }
