@@ -30,7 +30,7 @@ namespace Assets.sources.levels
             _content.SetText($"Playtime: {timeSpan:hh\\:mm\\:ss}");
             gameObject.SetActive(true);
             // The new mark shows only when AddToClearedLevels returns true.
-            _newMark.gameObject.SetActive(indexer.AddToClearedLevels());
+            _newMark.SetActive(indexer.AddToClearedLevels());
         }
 
         private void EnableInput()

@@ -29,12 +29,12 @@ namespace Assets.sources.levels.mission
             // The per-level key is the level id as text, holding a bit mask of cleared stages; an
             // unsaved level reads as 0.
             int flag = PlayerPrefs.GetInt(_id.ToString());
-            (char, bool)[] result = new (char, bool)[_levelIndexers.Length];
+            (char Name, bool Cleared)[] result = new (char Name, bool Cleared)[_levelIndexers.Length];
             for (int i = 0; i < _levelIndexers.Length; i++)
             {
                 LevelIndexer indexer = _levelIndexers[i];
-                result[i].Item1 = indexer.Index;
-                result[i].Item2 = indexer.IsCleared(flag);
+                result[i].Name = indexer.Index;
+                result[i].Cleared = indexer.IsCleared(flag);
             }
             return result;
         }

@@ -169,7 +169,7 @@ namespace Assets.sources.character
 
             }
             // Dead targets take nothing and false is returned.
-            return default;
+            return false;
         }
     }
     /// <summary>
@@ -357,9 +357,7 @@ namespace Assets.sources.character
         {
 
             var layer = realGround ? _realGroundMask : _groundLayerMask;
-            bool r = Physics2D.OverlapArea(_center - _overlapSize + _halfSize.y * Vector2.down, _center + _overlapSize + _halfSize.y * Vector2.down, layer);
-
-            return (bool)r;
+            return Physics2D.OverlapArea(_center - _overlapSize + _halfSize.y * Vector2.down, _center + _overlapSize + _halfSize.y * Vector2.down, layer);
         }
     }
 

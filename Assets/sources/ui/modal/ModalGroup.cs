@@ -74,7 +74,7 @@ namespace Assets.sources.ui.modal
                     s.interactable = true;
                 }
             }
-            if (!(_lastSelected == null))
+            if (_lastSelected != null)
             {
                 _lastSelected.Select();
             }
