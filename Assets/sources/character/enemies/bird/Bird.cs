@@ -75,10 +75,10 @@ namespace Assets.sources.character.enemies.bird
             //if player is in range
             if (!PlayerInfo.HasPlayer())
                 return null;
-            var pp = PlayerInfo.PlayerTransform.position;
+            var playerPosition = PlayerInfo.PlayerTransform.position;
             // Attacks only when the player is below the bird and within 20 units of it on both
             // axes. Otherwise movement stops and null means no animation.
-            if (pp.y >= transform.position.y || pp.y < transform.position.y - _sight || pp.x < transform.position.x - _sight || pp.x > transform.position.x + _sight)
+            if (playerPosition.y >= transform.position.y || playerPosition.y < transform.position.y - _sight || playerPosition.x < transform.position.x - _sight || playerPosition.x > transform.position.x + _sight)
             {
                 _moving = false;
                 return null;
